@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using SimpleJSON;
+
+
+public class BarData : IStat, ISerializable
+{
+    public string Id
+    {
+        get;
+        set;
+    }
+    public string Name
+    {
+        get;
+        set;
+    }
+    public int Index
+    {
+        get;
+        set;
+    }
+    public string Color
+    {
+        get;
+        set;
+    }
+    public string Abr
+    {
+        get;
+        set;
+    }
+    public bool EntrainDeath
+    {
+        get;
+        set;
+    }
+    public bool IsVisible
+    {
+        get;
+        set;
+    }
+    public string Icone
+    {
+        get;
+        set;
+    }
+    public JSONObject OtherInfo
+    {
+        get;
+        set;
+    }
+    public StatType StatType => StatType.Bar;
+
+    public List<string> SerializableAttributes
+    {
+        get
+        {
+            List<string> attributes = new List<string>();
+            attributes.Add("Id");
+            attributes.Add("Name");
+            attributes.Add("Index");
+            attributes.Add("Color");
+            attributes.Add("Abr");
+            attributes.Add("EntrainDeath");
+            attributes.Add("IsVisible");
+            attributes.Add("Icone");
+            attributes.Add("OtherInfo");
+            return attributes;
+        }
+    }
+}
