@@ -121,6 +121,7 @@ public class ConsumableData : IConsumable, Item, ISerializable
                 if (newValue < 0) { newValue = 0; }
                 if (newValue > maxValue) { newValue = maxValue; }
                 statDic[statId].CurrentValue = newValue;
+                PlayerController.me.playerData.UpdateHealthSlider();
                 // Only visible bars have a barUI to refresh; a hidden bar's barUI may be null.
                 if (RolePlayManager.currentRolePlay.BarDictionnary[statId].IsVisible)
                 {

@@ -11,7 +11,7 @@ public class HexGrid : MonoBehaviour
     public static HexGrid grid = null;
     public Dictionary<Vector3Int, Hex> hexTileDict = new Dictionary<Vector3Int, Hex>();
     private Dictionary<Vector3Int, List<Vector3Int>> hexTileNeighboursDict = new Dictionary<Vector3Int, List<Vector3Int>>();
-    public static Dictionary<Direction, Vector3Int> directionsOffsetEven = new Dictionary<Direction, Vector3Int>
+    public static Dictionary<Direction, Vector3Int> directionsOffsetOdd = new Dictionary<Direction, Vector3Int>
     {
         { Direction.NorthWest, new Vector3Int(-1, 0, 1) },
         { Direction.NorthEast, new Vector3Int(0, 0, 1) },
@@ -21,7 +21,7 @@ public class HexGrid : MonoBehaviour
         { Direction.West, new Vector3Int(-1, 0, 0) },
     };
 
-    public static Dictionary<Direction, Vector3Int> directionsOffsetOdd = new Dictionary<Direction, Vector3Int>
+    public static Dictionary<Direction, Vector3Int> directionsOffsetEven = new Dictionary<Direction, Vector3Int>
     {
         { Direction.NorthWest, new Vector3Int(0, 0, 1) },
         { Direction.NorthEast, new Vector3Int(1, 0, 1) },

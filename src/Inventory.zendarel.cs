@@ -137,7 +137,7 @@ public class Inventory : MonoBehaviour
              slot.item = content[i].item;
             if (slot.itemUI == null)
             {
-                slot.itemUI = Instantiate(itemUI, slot.itemSlot);
+                slot.itemUI = Instantiate(this.itemUI, slot.itemSlot);
                 slot.itemUI.GetComponent<ItemUI>().slotOfItem = slot;
             }
 

@@ -42,6 +42,7 @@ public class JobActionScrollView : MonoBehaviour
                     jobecrollItem.ChangeRessourceName(ressourName);
                     jobecrollItem.ChangeRessourceNb(ressourNb);
                     jobecrollItem.ressourceItem = entree.ItemId;
+                    jobecrollItem.sellPrice = ressource.Price;
                 }
             }
         }    

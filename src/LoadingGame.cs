@@ -1,7 +1,7 @@
 /*
  * Loads the game's shared data in two stages, on the host and then on each joining player. On the
  * host, Start runs the server load, which waits for the manager singletons and the role-play data
- * and then sets ServerDataLoaded. On each client, the connect event starts the client load. That
+ * and then sets ServerDataLoaded. On each client, the scene-loaded event starts the client load. That
  * load waits for ServerDataLoaded and the local player, requests role-play data and, for
  * adventurers only, personal data, and refreshes the spell canvas once everything it waits on
  * reports LOADED.
@@ -24,7 +24,7 @@ public class LoadingGame : NetworkBehaviour
     void Awake()
     {
         loadingGame = this;
-        MyNetworkManager.ClientOnConnected += OnClientConnect;
+        MyNetworkManager.ClientOnSceneLoaded += OnClientConnect;
     }
     void Start()
     {

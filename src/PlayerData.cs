@@ -28,6 +28,8 @@ public class PlayerData : NetworkBehaviour
 
     [SyncVar] public int money = 0;
     [SyncVar] public int timeUnit = 0;
+    public int Networkmoney { get => money; set => money = value; }
+    public int NetworktimeUnit { get => timeUnit; set => timeUnit = value; }
 
     #endregion
 

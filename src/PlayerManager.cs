@@ -89,7 +89,9 @@ public class PlayerManager : NetworkBehaviour
         foreach (PlayerBar playerBar in playerData.barDictionnary.Values)
         {
             playerBar.CanApplyModifiers = true;
+            if (playerBar.barUI != null) playerBar.barUI.UpdateBarSlider();
         }
+        playerData.UpdateHealthSlider();
 
         LOADED = true;
 
@@ -322,7 +324,7 @@ public class PlayerManager : NetworkBehaviour
 
                         player.playerData.equipmentList.Add(equipmentData);
 
-                        TargetRpcPlayerEquipmentLoading(player.connectionToClient, equipmentData.Serialize());
+                        TargetRpcPlayerEquipmentLoading(player.connectionToClient, ((ISerializable)equipmentData).Serialize());
                     }
                 }
             }
@@ -398,7 +400,7 @@ public class PlayerManager : NetworkBehaviour
 
                         player.playerData.JobDictionnary.Add(id, jobData);
                         
-                        TargetRpcPlayerJobLoading(player.connectionToClient, jobData.Serialize());
+                        TargetRpcPlayerJobLoading(player.connectionToClient, ((ISerializable)jobData).Serialize());
 
                     }
                 }
@@ -487,7 +489,7 @@ public class PlayerManager : NetworkBehaviour
                 player.playerData.statsDictionnary.Add(stringId, playerStats);
                 
 
-                serializedStats.Add(playerStats.Serialize());
+                serializedStats.Add(((ISerializable)playerStats).Serialize());
             }
 
             TargetRpcStatLoading(player.connectionToClient, serializedStats);
@@ -583,7 +585,7 @@ public class PlayerManager : NetworkBehaviour
 
                 player.playerData.barDictionnary.Add(id, playerBar);
 
-                seriaLizedBars.Add(playerBar.Serialize());
+                seriaLizedBars.Add(((ISerializable)playerBar).Serialize());
             }
             TargetRpcBarLoading(player.connectionToClient, seriaLizedBars);
             PlayerBarLoaded = true;

@@ -1,0 +1,4 @@
+// Imported by the job screens; nothing in it is called.
+namespace Task1.DAO
+{
+}
