@@ -3,4 +3,4 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/services.sh --reset rpg_test
-DB_NAME=rpg_test dotnet test Game.sln
+DB_NAME=rpg_test dotnet test Game.slnx

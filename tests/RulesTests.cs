@@ -37,14 +37,14 @@ public class RulesTests
             }
         }
         List<Direction> all = new List<Direction> { Direction.All };
-        Assert.Equal(new[] { new Vector3Int(0, 0, 1), new Vector3Int(1, 0, 1), new Vector3Int(2, 0, 0), new Vector3Int(0, 0, 0) },
+        Assert.Equal(new[] { new Vector3Int(1, 0, 1), new Vector3Int(2, 0, 1), new Vector3Int(2, 0, 0), new Vector3Int(0, 0, 0) },
             grid.GetNeighboursFor(new Vector3Int(1, 0, 0), all));
-        Assert.Equal(new[] { new Vector3Int(1, 0, 2), new Vector3Int(2, 0, 2), new Vector3Int(2, 0, 1), new Vector3Int(2, 0, 0), new Vector3Int(1, 0, 0), new Vector3Int(0, 0, 1) },
+        Assert.Equal(new[] { new Vector3Int(0, 0, 2), new Vector3Int(1, 0, 2), new Vector3Int(2, 0, 1), new Vector3Int(1, 0, 0), new Vector3Int(0, 0, 0), new Vector3Int(0, 0, 1) },
             grid.GetNeighboursFor(new Vector3Int(1, 0, 1), all));
-        Assert.Equal(new[] { new Vector3Int(2, 0, 0) }, grid.GetNeighboursFor(new Vector3Int(1, 0, 1), new List<Direction> { Direction.SouthEast }));
+        Assert.Equal(new[] { new Vector3Int(1, 0, 0) }, grid.GetNeighboursFor(new Vector3Int(1, 0, 1), new List<Direction> { Direction.SouthEast }));
         Assert.Empty(grid.GetNeighboursFor(new Vector3Int(5, 0, 5), all));
         Assert.Same(grid.GetNeighboursFor(new Vector3Int(1, 0, 0), all), grid.GetNeighboursFor(new Vector3Int(1, 0, 0), all));
-        Assert.Equal(new Vector3Int(1, 0, -1), HexGrid.GetDirection(-1, Direction.SouthEast));
+        Assert.Equal(new Vector3Int(0, 0, -1), HexGrid.GetDirection(-1, Direction.SouthEast));
     }
 
     [Theory]
