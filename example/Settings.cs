@@ -7,7 +7,7 @@ public static class Settings
 {
     public static string Http => Get("WEBAPI_HTTP", "http");
     public static string Api => Get("WEBAPI_HOST", "127.0.0.1") + ":" + Get("WEBAPI_PORT", "8081");
-    public static string DbServer => Get("DB_HOST", "127.0.0.1");
+    public static string DbServer => Get("DB_HOST", "127.0.0.1") + ":" + Get("DB_PORT", "3306");
     public static string DbUser => Get("DB_USER", "game");
     public static string DbPassword => Get("DB_PASSWORD", "game");
     public static string DbName => Get("DB_NAME", "rpg");

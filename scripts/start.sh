@@ -2,5 +2,7 @@
 # Starts MariaDB and the web API stand-in (keeping what was stored), then the host example on this terminal.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-bash scripts/services.sh rpg >&2
-DB_NAME="${DB_NAME:-rpg}" dotnet run --project example
+export DB_NAME="${DB_NAME:-rpg}"
+bash scripts/services.sh "$DB_NAME" >&2
+dotnet build example/Example.csproj -nologo -v q >&2
+exec dotnet example/bin/Debug/net10.0/Example.dll

@@ -94,7 +94,8 @@ internal static class Play
     {
         MySqlConnection connection = new MySqlConnection(new MySqlConnectionStringBuilder
         {
-            Server = Settings.DbServer,
+            Server = Settings.DbServer.Split(':')[0],
+            Port = uint.Parse(Settings.DbServer.Split(':')[1]),
             UserID = Settings.DbUser,
             Password = Settings.DbPassword,
             Database = database,
