@@ -136,6 +136,7 @@ public static partial class Scenes
             inventory.inventoryType.Add(content);
             Button tab = Btn(category + "Tab", tabs);
             tab.onClick.AddListener(() => inventory.SwapTab(content));
+            tab.image.sprite = tabGroup.tabIdle;
             tab.gameObject.AddComponent<TabGroupButton>().tabGroup = tabGroup;
         }
         GameObject equipmentSlots = Go("EquipmentSlots", panel);

@@ -328,7 +328,7 @@ class JobManager : NetworkBehaviour
     }
     [Command(requiresAuthority=false)]
     public void CmdRemoveRessource(string ressourceId, int quantity, PlayerController player) {
-        if (player.playerData.ressourceDictionnary[ressourceId] - quantity < 0) {
+        if (player.playerData.FindItemQuantity(ressourceId) - quantity < 0) {
             TargetRpcRefuseAction(player.connectionToClient);
             return;
         }

@@ -341,7 +341,7 @@ public class PlayerManager : NetworkBehaviour
             PlayerEquipment playerEquipment = (PlayerEquipment)ISerializable.Deserialize(serializedPlayerEquipment);
             PlayerController.me.playerData.equipmentList.Add(playerEquipment);
         }
-        
+        Inventory.inventory.ChangeItemInInventory(((PlayerEquipment)ISerializable.Deserialize(serializedPlayerEquipment)).Id, 1);
     }
     [TargetRpc]
     public void TargetRpcPlayerEquipmentsLoaded(NetworkConnection target)
@@ -520,7 +520,7 @@ public class PlayerManager : NetworkBehaviour
 
     public IEnumerator CreatePlayerStatsUI()
     {
-        while (!PlayerStatsLoaded)
+        while (!PlayerStatsLoaded || !PlayerBarLoaded)
         {
             yield return null;
         }
