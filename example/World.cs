@@ -85,11 +85,7 @@ public static class World
             {
                 screen.Append(" selected");
             }
-            string[] borders = Borders(hex);
-            if (borders.Length > 0)
-            {
-                screen.Append(" borders ").Append(string.Join('+', borders)).Append(" #").Append(ColorUtility.ToHtmlStringRGB(hex.civilization.civColor));
-            }
+            screen.Append(Borders(hex));
             screen.Append('\n');
         }
         foreach (Civilization civilization in Civilization.civilizations)
@@ -130,18 +126,15 @@ public static class World
         return "";
     }
 
-    private static string[] Borders(Hex hex)
+    /// <summary>
+    /// How many border pieces the hex has, then the sides shown with the colours their materials show.
+    /// </summary>
+    private static string Borders(Hex hex)
     {
-        List<string> shown = new List<string>();
         Border[] borders = { hex.borderRight, hex.borderRightUp, hex.borderLeftUp, hex.borderLeft, hex.borderLeftDown, hex.borderRightDown };
         string[] names = { "E", "NE", "NW", "W", "SW", "SE" };
-        for (int i = 0; i < borders.Length; i++)
-        {
-            if (borders[i] && borders[i].gameObject.activeSelf)
-            {
-                shown.Add(names[i]);
-            }
-        }
-        return shown.ToArray();
+        int[] shown = Enumerable.Range(0, 6).Where(i => borders[i] && borders[i].gameObject.activeSelf).ToArray();
+        string colours = string.Join(' ', shown.Select(i => "#" + ColorUtility.ToHtmlStringRGB(borders[i].GetComponent<Renderer>().material.GetColor("_BaseColor"))).Distinct());
+        return " borders " + borders.Where(b => b).Distinct().Count() + (shown.Length > 0 ? " shown " + string.Join('+', shown.Select(i => names[i])) + " " + colours : "");
     }
 }

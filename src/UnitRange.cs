@@ -59,13 +59,20 @@ public class UnitRange
         }
     }
 
+    /// <summary>
+    /// A hex selected meanwhile, or in the range of another selected unit, keeps its glow whatever
+    /// order the selections change in.
+    /// </summary>
     public void HideRange()
     {
         foreach (Vector3Int coords in cameFrom.Keys)
         {
             Hex hex = HexGrid.grid.GetTileAt(coords);
             hex.ResetHighlight();
-            hex.DisableHighlightGreen();
+            if (!hex.IsSelected && !Civilization.civilizations.Exists(c => c.units.Exists(u => u && u != unit && u.IsSelected && u.rangeSystem.cameFrom.ContainsKey(coords))))
+            {
+                hex.DisableHighlightGreen();
+            }
         }
         cameFrom = new Dictionary<Vector3Int, Vector3Int>();
         currentPath = new List<Vector3Int>();
