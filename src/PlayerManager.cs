@@ -336,12 +336,12 @@ public class PlayerManager : NetworkBehaviour
     [TargetRpc]
     public void TargetRpcPlayerEquipmentLoading(NetworkConnection target, string serializedPlayerEquipment)
     {
+        PlayerEquipment playerEquipment = (PlayerEquipment)ISerializable.Deserialize(serializedPlayerEquipment);
         if (!target.identity.isServer)
         {
-            PlayerEquipment playerEquipment = (PlayerEquipment)ISerializable.Deserialize(serializedPlayerEquipment);
             PlayerController.me.playerData.equipmentList.Add(playerEquipment);
         }
-        Inventory.inventory.ChangeItemInInventory(((PlayerEquipment)ISerializable.Deserialize(serializedPlayerEquipment)).Id, 1);
+        Inventory.inventory.ChangeItemInInventory(playerEquipment.Id, 1);
     }
     [TargetRpc]
     public void TargetRpcPlayerEquipmentsLoaded(NetworkConnection target)
