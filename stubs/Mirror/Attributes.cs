@@ -17,9 +17,7 @@ namespace Mirror
     }
 
     public class TargetRpcAttribute : Attribute { }
-    public class ClientRpcAttribute : Attribute { }
     public class ServerAttribute : Attribute { }
     public class ClientAttribute : Attribute { }
     public class ServerCallbackAttribute : Attribute { }
-    public class ClientCallbackAttribute : Attribute { }
 }

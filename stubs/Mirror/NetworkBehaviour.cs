@@ -23,7 +23,6 @@ namespace Mirror
         public bool isClient => netIdentity.isClient;
         public bool isClientOnly => isClient && !isServer;
         public bool isOwned => netIdentity.isOwned;
-        public bool isLocalPlayer => netIdentity.isLocalPlayer;
         public NetworkConnectionToClient connectionToClient => netIdentity.connectionToClient;
 
         public virtual void OnStartServer() { }
@@ -53,8 +52,6 @@ namespace Mirror
             }
             return true;
         }
-
-        public void RemoveClientAuthority() => connectionToClient = null;
 
         internal static NetworkIdentity Of(GameObject go)
         {

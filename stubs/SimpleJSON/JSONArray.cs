@@ -8,21 +8,13 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> list = new List<JSONNode>();
 
-        public override JSONNodeType Tag => JSONNodeType.Array;
-        public override int Count => list.Count;
+        public int Count => list.Count;
         public override IEnumerable<JSONNode> Values => list;
 
         public override JSONNode this[int index]
         {
             get => index >= 0 && index < list.Count ? list[index] : new JSONNull();
-            set
-            {
-                if (index >= 0 && index < list.Count) list[index] = value ?? new JSONNull();
-                else Add(value);
-            }
         }
-
-        public override JSONNode this[string key] { get => new JSONNull(); set => Add(value); }
 
         /// <summary>Appends the item (the key is ignored); a C# null is stored as a JSON null.</summary>
         public override void Add(string key, JSONNode item) => list.Add(item ?? new JSONNull());

@@ -1,6 +1,5 @@
 // Stand-in for SimpleJSON's JSONNode and JSON: the node base with indexers, conversions, parsing and writing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -8,19 +7,16 @@ using System.Text;
 
 namespace SimpleJSON
 {
-    public abstract class JSONNode : IEnumerable<KeyValuePair<string, JSONNode>>
+    public abstract class JSONNode
     {
-        public abstract JSONNodeType Tag { get; }
         public virtual string Value => "";
-        public virtual int Count => 0;
         public virtual IEnumerable<JSONNode> Values => Enumerable.Empty<JSONNode>();
 
         // A missing entry reads as an empty JSONNull, never as a C# null.
-        public virtual JSONNode this[int index] { get => new JSONNull(); set { } }
-        public virtual JSONNode this[string key] { get => new JSONNull(); set { } }
+        public virtual JSONNode this[int index] { get => new JSONNull(); }
+        public virtual JSONNode this[string key] { get => new JSONNull(); }
 
         public virtual bool HasKey(string key) => false;
-        public virtual JSONNode Remove(string key) => null;
         public virtual void Add(string key, JSONNode item) { }
         public void Add(JSONNode item) => Add(null, item);
         public JSONNode GetValueOrDefault(string key, JSONNode defaultValue) => HasKey(key) ? this[key] : defaultValue;
@@ -33,7 +29,6 @@ namespace SimpleJSON
         public virtual bool AsBool => bool.TryParse(Value, out bool b) ? b : AsDouble != 0;
 
         public virtual IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator() { yield break; }
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         internal abstract void WriteTo(StringBuilder sb);
         public override string ToString()
@@ -77,7 +72,6 @@ namespace SimpleJSON
         public static implicit operator JSONNode(KeyValuePair<string, JSONNode> pair) => pair.Value;
         public static implicit operator string(JSONNode n) => n is null || n is JSONNull ? null : n.Value;
         public static implicit operator int(JSONNode n) => n is null ? 0 : n.AsInt;
-        public static implicit operator float(JSONNode n) => n is null ? 0 : n.AsFloat;
         public static implicit operator bool(JSONNode n) => n is not null && n.AsBool;
 
         /// <summary>Parses JSON text; null or blank text gives null, malformed text throws FormatException.</summary>

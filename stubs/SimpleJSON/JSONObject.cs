@@ -8,19 +8,16 @@ namespace SimpleJSON
     {
         private readonly OrderedDictionary<string, JSONNode> dict = new OrderedDictionary<string, JSONNode>();
 
-        public override JSONNodeType Tag => JSONNodeType.Object;
-        public override int Count => dict.Count;
         public override IEnumerable<JSONNode> Values => dict.Values;
 
         public override JSONNode this[string key]
         {
             get => dict.TryGetValue(key, out JSONNode node) ? node : new JSONNull();
-            set => dict[key] = value ?? new JSONNull();
         }
 
         public override bool HasKey(string key) => dict.ContainsKey(key);
 
-        public override JSONNode Remove(string key) => dict.Remove(key, out JSONNode node) ? node : null;
+        public JSONNode Remove(string key) => dict.Remove(key, out JSONNode node) ? node : null;
 
         /// <summary>Adds or replaces the entry; a C# null is stored as a JSON null.</summary>
         public override void Add(string key, JSONNode item) => dict[key] = item ?? new JSONNull();

@@ -8,7 +8,6 @@ namespace SimpleJSON
     {
         private readonly string value;
         public JSONString(string value) { this.value = value ?? ""; }
-        public override JSONNodeType Tag => JSONNodeType.String;
         public override string Value => value;
         internal override void WriteTo(StringBuilder sb) => WriteString(sb, value);
     }
@@ -17,7 +16,6 @@ namespace SimpleJSON
     {
         private readonly double value;
         public JSONNumber(double value) { this.value = value; }
-        public override JSONNodeType Tag => JSONNodeType.Number;
         public override string Value => value.ToString("R", CultureInfo.InvariantCulture);
         public override double AsDouble => value;
         public override bool AsBool => value != 0;
@@ -28,7 +26,6 @@ namespace SimpleJSON
     {
         private readonly bool value;
         public JSONBool(bool value) { this.value = value; }
-        public override JSONNodeType Tag => JSONNodeType.Boolean;
         public override string Value => value ? "true" : "false";
         public override double AsDouble => value ? 1 : 0;
         public override bool AsBool => value;
@@ -38,7 +35,6 @@ namespace SimpleJSON
     /// <summary>A JSON null, also what a missing key or index reads as: Value "", converts to a null string.</summary>
     public class JSONNull : JSONNode
     {
-        public override JSONNodeType Tag => JSONNodeType.NullValue;
         internal override void WriteTo(StringBuilder sb) => sb.Append("null");
     }
 }

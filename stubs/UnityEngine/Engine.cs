@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly object gate = new();
         internal static int building, inFlight, frame;
         internal static double time;
-        internal static Scene active = new Scene("", -1);
+        internal static Scene active = new Scene("");
         static int? pendingScene;
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
@@ -92,7 +92,7 @@ namespace UnityEngine
             doomed.Clear();
             scenes.Clear();
             pendingScene = null;
-            active = new Scene("", -1);
+            active = new Scene("");
             time = 0;
             frame = 0;
             Input.Reset();
@@ -100,29 +100,6 @@ namespace UnityEngine
         }
 
         public static List<GameObject> Roots() => objects.Where(g => g.transform.parentT == null && !g.asset && !g.destroyed).ToList();
-
-        public static GameObject Find(string path)
-        {
-            var parts = path.Split('/');
-            foreach (var r in Roots())
-            {
-                var f = Walk(r.transform, parts, 0);
-                if (f != null) return f;
-            }
-            return null;
-        }
-
-        static GameObject Walk(Transform t, string[] parts, int i)
-        {
-            if (t.gameObject.name != parts[i]) return null;
-            if (i == parts.Length - 1) return t.gameObject;
-            foreach (var c in t.children)
-            {
-                var f = Walk(c, parts, i + 1);
-                if (f != null) return f;
-            }
-            return null;
-        }
 
         public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
 
@@ -145,7 +122,7 @@ namespace UnityEngine
                 if (g.transform.parentT == null && !g.asset && !g.kept && !g.destroyed) DestroyNow(g);
             }
             Sweep();
-            active = new Scene(scenes[index].name, index);
+            active = new Scene(scenes[index].name);
             building++;
             try
             {
@@ -354,7 +331,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameDelta;
-        public static float time => (float)Engine.time;
     }
 
     public static class Input
@@ -404,13 +380,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 

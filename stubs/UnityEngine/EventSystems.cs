@@ -6,7 +6,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
@@ -35,7 +34,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public GameObject pointerDrag;
-        public Vector2 position;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {

@@ -5,14 +5,11 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
         internal List<Delegate> calls = new();
-
-        public void RemoveAllListeners() => calls.Clear();
 
         // A copy for Instantiate: listeners on objects of the copied hierarchy are pointed at their copies.
         internal UnityEventBase Copy(Func<object, object> remap)
@@ -26,22 +23,10 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
 
         public void Invoke()
         {
             foreach (UnityAction a in calls.ToArray()) a();
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> a in calls.ToArray()) a(arg0);
         }
     }
 }

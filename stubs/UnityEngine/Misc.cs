@@ -47,7 +47,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
         }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : default;
     }
@@ -89,12 +88,5 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
-        }
     }
 }

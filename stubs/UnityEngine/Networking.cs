@@ -13,8 +13,7 @@ namespace UnityEngine.Networking
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
@@ -32,14 +31,13 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public bool isDone => operation != null && operation.isDone;
 
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, formData);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) return operation;
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new UnityWebRequestAsyncOperation();
             Interlocked.Increment(ref Engine.inFlight);
             Task.Run(async () =>
             {
@@ -84,8 +82,5 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) => webRequest = request;
-
-        public UnityWebRequest webRequest { get; }
     }
 }

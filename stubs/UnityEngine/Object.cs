@@ -54,9 +54,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, true, null, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, true, position, rotation);
 
         static T Clone<T>(T original, Transform parent, bool stays, Vector3? position, Quaternion rotation) where T : Object
         {
@@ -170,13 +168,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public bool CompareTag(string tag) => gameObject.tag == tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -184,20 +176,7 @@ namespace UnityEngine
     {
         internal bool enabledSelf = true;
 
-        public bool enabled
-        {
-            get => enabledSelf;
-            set
-            {
-                if (enabledSelf == value) return;
-                enabledSelf = value;
-                if (this is MonoBehaviour b)
-                {
-                    if (!value) Engine.Deactivate(b);
-                    else if (Engine.CanWake(gameObject)) Engine.Activate(b);
-                }
-            }
-        }
+        public bool enabled => enabledSelf;
 
         public bool isActiveAndEnabled => enabledSelf && gameObject.activeInHierarchy;
     }
@@ -213,24 +192,12 @@ namespace UnityEngine
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + (destroyed ? "" : name) + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = this, root = routine };
+            var c = new Coroutine { owner = this };
             c.stack.Push(routine);
             Engine.coroutines.Add(c);
             Engine.Step(c);
             return c;
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) Engine.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.coroutines.ToArray()) if (c.owner == this && c.root == routine) Engine.Stop(c);
-        }
-
-        public void StopAllCoroutines() => Engine.StopAll(this);
     }
 
     public class ScriptableObject : Object
@@ -251,7 +218,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new();
         internal object wait;
         internal double until;

@@ -54,7 +54,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -120,7 +119,7 @@ namespace UnityEngine
                 {
                     if (c is BoxCollider b && !b.destroyed && b.Hit(ray, out float d) && d <= maxDistance && (!any || d < hitInfo.distance))
                     {
-                        hitInfo = new RaycastHit { collider = b, point = ray.GetPoint(d), distance = d };
+                        hitInfo = new RaycastHit { collider = b, distance = d };
                         any = true;
                     }
                 }

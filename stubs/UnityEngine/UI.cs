@@ -18,9 +18,8 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        Image targetImage;
 
-        public Image image { get => targetImage ? targetImage : GetComponent<Image>(); set => targetImage = value; }
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable, IPointerClickHandler
