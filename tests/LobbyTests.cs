@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -47,7 +49,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void StartingLoadsTheRolePlayAndThePlayersData()
+    public void StartingLoadsTheRolePlayAndTheDataOfAnAdventurerOnlyAndStopsAtAStatOfUnknownType()
     {
         Play.Start();
         string screen = Play.Screen();
@@ -71,5 +73,32 @@ public class LobbyTests
         Assert.Equal((5, 2, 1, 2, 3, 2), (data.ressourceDictionnary["0R1"], data.consumableDictionnary["0C1"], data.equipmentList.Count,
             data.JobDictionnary.Count, data.statsDictionnary.Count, data.barDictionnary.Count));
         Assert.Equal(105, data.barDictionnary["0B7"].MaxTotal);
+
+        Play.Start(null, game: false);
+        Play.Sql("INSERT INTO Player VALUES (@login, 0, 0, @roles)", ("@login", "master"), ("@roles", "[\"MJ\"]"));
+        Play.Run("type Canvas/Login/Name master", "click Canvas/Login/Host", "wait", "click Canvas/Lobby/StartGame", "wait");
+        Assert.True(RolePlayManager.rolePlayManager.LOADED);
+        Assert.Equal(("RP1", 3), (RolePlayManager.currentRolePlay.Id, RolePlayManager.currentRolePlay.StatDictionnary.Count));
+        Assert.False(PlayerManager.playerManager.LOADED);
+        Assert.Equal((0, 0, 0), (PlayerController.me.playerData.ressourceDictionnary.Count, PlayerController.me.playerData.statsDictionnary.Count, PlayerController.me.playerData.barDictionnary.Count));
+        Assert.Equal(("image Action/Mine #FFFFFFFF, button", "text \"\""), (Play.Shown("Canvas/HUD/Button2"), Play.Shown("Canvas/HUD/Ids")));
+
+        Play.Start(game: false);
+        Play.Sql("INSERT INTO Stats VALUES (9, 'Luck', 'Other', 4, 'FFFFFF', 'LCK', '{}')");
+        StringWriter errors = new StringWriter();
+        TextWriter console = Console.Error;
+        Console.SetError(errors);
+        try
+        {
+            Play.Run("click Canvas/Lobby/StartGame", "wait");
+        }
+        finally
+        {
+            Console.SetError(console);
+        }
+        Assert.Contains("System.NotImplementedException: Unknown stat type: Other", errors.ToString());
+        Assert.False(RolePlayManager.rolePlayManager.LOADED);
+        Assert.Equal("image none #FFFFFFFF, button", Play.Shown("Canvas/HUD/Button2"));
+        Assert.DoesNotContain("\nhex ", Play.Screen());
     }
 }

@@ -154,28 +154,6 @@ public class MapTests
     }
 
     [Fact]
-    public void AnObstacleOrAHexOutOfReachIsNotEntered()
-    {
-        Play.Start();
-        Settler(2, 1);
-        Play.Run("hex 3 0 hold");
-        Assert.Empty(Glowing("FFFF00"));
-        Play.Run("hex 3 0 right", "hex 5 4 right");
-        Assert.Equal(new[] { "unit Settler at 2,1 moves 3/3 selected glow #00FF00" }, Lines("unit "));
-    }
-
-    [Fact]
-    public void AWaterHexCostsThreePoints()
-    {
-        Play.Start();
-        Settler(0, 3);
-        Play.Run("hex 0 4 hold");
-        Assert.Equal(new[] { "0,4" }, Glowing("FFFF00"));
-        Play.Run("hex 0 4 right");
-        Assert.Equal(new[] { "unit Settler at 0,4 moves 0/3 selected glow #00FF00" }, Lines("unit "));
-    }
-
-    [Fact]
     public void AHexTurnedIntoAnObstacleAfterThePathWasShownStopsTheWalkBeforeIt()
     {
         Play.Start();

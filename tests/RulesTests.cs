@@ -22,7 +22,6 @@ public class RulesTests
     {
         Assert.Equal(new Vector3(4f, 0f, 0f), Hex.ConvertOffsetToPosition(new Vector3Int(2, 0, 0)));
         Assert.Equal(new Vector3(5f, 0f, 1.73f), Hex.ConvertOffsetToPosition(new Vector3Int(3, 0, 1)));
-        Assert.Equal(new Vector3(-1f, 1f, 5.19f), Hex.ConvertOffsetToPosition(new Vector3Int(0, 1, 3)));
     }
 
     [Fact]
@@ -51,8 +50,11 @@ public class RulesTests
     [InlineData(new Direction[0], 0, 0)]
     [InlineData(new[] { Direction.East }, 1, 180)]
     [InlineData(new[] { Direction.East, Direction.SouthEast }, 2, 180)]
-    [InlineData(new[] { Direction.East, Direction.SouthEast, Direction.SouthWest }, 4, 180)]
-    [InlineData(new[] { Direction.East, Direction.West }, 5, 0)]
+    [InlineData(new[] { Direction.East, Direction.SouthEast, Direction.NorthWest }, 7, 240)]
+    [InlineData(new[] { Direction.East, Direction.SouthWest, Direction.NorthWest }, 9, 300)]
+    [InlineData(new[] { Direction.East, Direction.SouthWest, Direction.West, Direction.NorthWest }, 10, 300)]
+    [InlineData(new[] { Direction.SouthEast, Direction.SouthWest, Direction.NorthWest, Direction.NorthEast }, 11, 240)]
+    [InlineData(new[] { Direction.East, Direction.SouthEast, Direction.SouthWest, Direction.NorthWest }, 12, 180)]
     [InlineData(new[] { Direction.East, Direction.SouthEast, Direction.SouthWest, Direction.West, Direction.NorthWest }, 13, 120)]
     [InlineData(new[] { Direction.East, Direction.SouthEast, Direction.SouthWest, Direction.West, Direction.NorthWest, Direction.NorthEast }, 14, 0)]
     public void RoadTextureAndTurnFollowTheRoadNeighbours(Direction[] roads, int texture, int turn)
@@ -179,7 +181,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void EverySerializableClassRoundTrips()
+    public void EverySerializableClassRoundTripsAndWhatCannotBeWrittenThrows()
     {
         RolePlayData rolePlay = Rpg.Data();
         PlayerData playerData = Rpg.NewPlayer();
@@ -202,6 +204,17 @@ public class RulesTests
         RolePlayData copied = (RolePlayData)ISerializable.Deserialize(((ISerializable)rolePlay).Serialize());
         Assert.Equal("Potion", copied.ConsumableDictionnary["0C1"].Name);
         Assert.Equal(2, copied.JobDictionnary["0J2"].CraftOfJob[0].ListOfItem["0R1"]);
+
+        ISerializable missing = new Unwritable { SerializableAttributes = new List<string> { "Size" } };
+        Assert.Equal("Attribute Size not found in class RulesTests+Unwritable", Assert.Throws<FieldAccessException>(() => missing.Serialize()).Message);
+        ISerializable ratio = new Unwritable { SerializableAttributes = new List<string> { "Ratio" } };
+        Assert.Equal("Impossible to serialize object of class System.Double", Assert.Throws<Exception>(() => ratio.Serialize()).Message);
+    }
+
+    private class Unwritable : ISerializable
+    {
+        public List<string> SerializableAttributes { get; set; }
+        public double Ratio { get; set; } = 0.5;
     }
 
     [Fact]

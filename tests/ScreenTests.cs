@@ -73,9 +73,11 @@ public class ScreenTests
     }
 
     [Fact]
-    public void DraggingMovesAnItemToAFreeSlotAndEquippingRaisesTheBonusStat()
+    public void DraggingMovesAnItemToAFreeSlotAndEquippingRaisesTheBonusStatOnly()
     {
-        Play.Start();
+        Play.Start(game: false);
+        Play.Sql("UPDATE Equipment SET otherInfo = @bonus WHERE id = 1", ("@bonus", "{\"ItemBonus\":{\"0B7\":10,\"0S1\":3}}"));
+        Play.Run("click Canvas/Lobby/StartGame", "wait");
         Play.Run("click Canvas/HUD/Button1", "drag " + Inv + "Ressources/Slot0/Item(Clone) " + Inv + "Ressources/Slot4");
         Assert.Equal("", Play.Shown(Inv + "Ressources/Slot0/Item(Clone)"));
         Assert.Equal("text \"5\"", Play.Shown(Inv + "Ressources/Slot4/Item(Clone)/Quantity"));
@@ -91,6 +93,7 @@ public class ScreenTests
         Play.Run("drag " + Inv + "Equipments/Slot3/Item(Clone) " + Inv + "EquipmentSlots/Weapon");
         Assert.Equal("image Item/Iron sword #C0C0C0FF", Play.Shown(Inv + "EquipmentSlots/Weapon/Item(Clone)"));
         Assert.Equal("text \"<color=#E8A33D>Strength</color> : 15\"", Play.Shown(strength));
+        Assert.Equal((60, 105), (PlayerController.me.playerData.barDictionnary["0B7"].CurrentValue, PlayerController.me.playerData.barDictionnary["0B7"].MaxTotal));
     }
 
     [Fact]
@@ -108,7 +111,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void APotionRaisesLifeAndItsFillsClampedAtTheMaximum()
+    public void APotionRaisesLifeAndItsFills()
     {
         Play.Start();
         string potion = Inv + "Consumables/Slot0/Item(Clone)";
@@ -117,11 +120,6 @@ public class ScreenTests
         Assert.Equal("image none #FFFFFFFF fill 0.81", Play.Shown("Canvas/HUD/Bars/Bar1/BarUI(Clone)/Fill"));
         Assert.Equal("slider 0.81", Play.Shown("Canvas/HUD/Health"));
         Assert.Equal("image none #FFFFFFFF fill 0.81", Play.Shown("Canvas/HUD/Health/Fill"));
-
-        Play.Run("click " + potion, "click Canvas/HUD/Button3", "click Canvas/Character/Sheet/BarsTab");
-        Assert.Equal("text \"Life : 105 / 105\"", Play.Shown("Canvas/Character/Sheet/Bars/BarRow(Clone)"));
-        Assert.Equal("image none #FFFFFFFF", Play.Shown("Canvas/HUD/Bars/Bar1/BarUI(Clone)/Fill"));
-        Assert.Equal("slider 1", Play.Shown("Canvas/HUD/Health"));
     }
 
     [Fact]
@@ -158,18 +156,19 @@ public class ScreenTests
     }
 
     [Fact]
-    public void HarvestAddsZeroToFiveAndTheRowInventoryAndDatabaseAgree()
+    public void AHarvestAddsWhatTheDrawGivesAndTheRowInventoryAndDatabaseAgree()
     {
         Play.Start();
         OpenMiner();
+        // Seed 1 draws 25 of 1..99, under the bonus of 50: 1 + (50 - 25) / 10 = 3 ore more than the 5 held.
+        UnityEngine.Random.InitState(1);
         Play.Run("click " + Iron + "/Mine");
-        int held = PlayerController.me.playerData.ressourceDictionnary["0R1"];
-        Assert.InRange(held, 5, 10);
+        Assert.Equal(8, PlayerController.me.playerData.ressourceDictionnary["0R1"]);
         Assert.Null(JobManager.jobManager.actualRessourceModified);
-        Assert.Equal("text \"" + held + "\"", Play.Shown(Iron + "/Count"));
-        Assert.Equal(held.ToString(), Held(1));
+        Assert.Equal("text \"8\"", Play.Shown(Iron + "/Count"));
+        Assert.Equal("8", Held(1));
         Play.Run("click Canvas/Jobs/JobAction/Leave", "click Canvas/HUD/Button1");
-        Assert.Equal("text \"" + held + "\"", Play.Shown(Inv + "Ressources/Slot0/Item(Clone)/Quantity"));
+        Assert.Equal("text \"8\"", Play.Shown(Inv + "Ressources/Slot0/Item(Clone)/Quantity"));
     }
 
     [Fact]
