@@ -31,7 +31,7 @@ namespace Mirror
             if (!ReferenceEquals(singleton, this)) return;
             singleton = null;
             NetworkServer.Reset();
-            NetworkClient.active = NetworkClient.isConnected = NetworkClient.ready = false;
+            NetworkClient.active = NetworkClient.isConnected = false;
             NetworkClient.connection = null;
         }
 
@@ -67,7 +67,7 @@ namespace Mirror
             if (!NetworkClient.active) return;
             foreach (NetworkBehaviour b in NetworkServer.SpawnedBehaviours()) NetworkServer.Safe(b.OnStopClient);
             NetworkConnectionToClient conn = NetworkClient.connection;
-            NetworkClient.active = NetworkClient.isConnected = NetworkClient.ready = false;
+            NetworkClient.active = NetworkClient.isConnected = false;
             NetworkClient.connection = null;
             OnClientDisconnect();
             if (NetworkServer.active) OnServerDisconnect(conn);
@@ -116,10 +116,9 @@ namespace Mirror
         public virtual void OnStartClient() { }
         public virtual void OnServerConnect(NetworkConnectionToClient conn) { }
 
-        /// <summary>Makes the client ready and adds its player.</summary>
+        /// <summary>Adds the client's player.</summary>
         public virtual void OnClientConnect()
         {
-            NetworkClient.ready = true;
             OnServerAddPlayer(NetworkClient.connection);
         }
 

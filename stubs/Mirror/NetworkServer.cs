@@ -11,7 +11,6 @@ namespace Mirror
     {
         public static bool active;
         public static bool isConnected;
-        public static bool ready;
         /// <summary>The local connection; its identity is the local player.</summary>
         public static NetworkConnectionToClient connection;
     }
