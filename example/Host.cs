@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

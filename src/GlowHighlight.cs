@@ -70,16 +70,6 @@ public class GlowHighlight : MonoBehaviour
 
     public void ResetGlowLHighLight(Dictionary<Renderer, Material[]> glows, Color glowColor)
     {
-        SetGlowColor(glows, glowColor);
-    }
-
-    public void HighLightValidPath()
-    {
-        SetGlowColor(glowMaterialDictionnary, validPathColor);
-    }
-
-    private void SetGlowColor(Dictionary<Renderer, Material[]> glows, Color glowColor)
-    {
         foreach (Material[] materials in glows.Values)
         {
             foreach (Material material in materials)
@@ -87,5 +77,10 @@ public class GlowHighlight : MonoBehaviour
                 material.SetColor("_GlowColor", glowColor);
             }
         }
+    }
+
+    public void HighLightValidPath()
+    {
+        ResetGlowLHighLight(glowMaterialDictionnary, validPathColor);
     }
 }
