@@ -16,7 +16,7 @@ public class BarUIList : MonoBehaviour
     
     public void CreateBarUi(PlayerBar playerBar, BarData barData)
     {
-        // Only indexes 1 and 2 are handled; any other index creates no UI and leaves
+        // Indexes 1 to 5 go to bar1 to bar5; any other index creates no UI and leaves
         // playerBar.barUI null.
         if (barData.Index == 1) 
         {
@@ -30,9 +30,10 @@ public class BarUIList : MonoBehaviour
                 barUI.LoadRessourceImage();
             }
         }
-        if (barData.Index == 2)
+        if (barData.Index >= 2 && barData.Index <= 5)
         {
-            GameObject barUiDisplaying = Instantiate(BarUI.gameObject, bar2);
+            Transform[] barSlots = { bar2, bar3, bar4, bar5 };
+            GameObject barUiDisplaying = Instantiate(BarUI.gameObject, barSlots[barData.Index - 2]);
             if (barUiDisplaying.TryGetComponent<BarUI>(out BarUI barUI))
             {
                 playerBar.barUI = barUI;

@@ -81,7 +81,7 @@ public class HexGrid : MonoBehaviour
         }
         var neighbours = new List<Vector3Int>();
 
-        var directionList = GetDirectionList(hexCoordinates.z, directions);
+        var directionList = GetDirectionList(hexCoordinates.z, isAll ? new List<Direction> { Direction.All } : directions);
 
         foreach (var direction in directionList)
         {

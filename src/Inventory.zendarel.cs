@@ -46,8 +46,9 @@ public class Inventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets an item's quantity. A quantity of 0 removes a stackable entry and destroys its slot
-    /// object; a new entry takes the first empty slot of its category panel.
+    /// Sets an item's quantity. A quantity of 0 removes a stackable entry and destroys its item
+    /// display; a new entry takes the first empty slot of its category panel, and none is added
+    /// when that panel has no empty slot.
     /// </summary>
     public void ChangeItemInInventory(string itemId, int quantity)
     {
@@ -60,7 +61,7 @@ public class Inventory : MonoBehaviour
             if (quantity == 0)
             {
                 content.Remove(itemInInventory);
-                Destroy(itemInInventory.slot.gameObject);
+                Destroy(itemInInventory.slot.itemUI);
                 return;
             }
             else
@@ -72,7 +73,7 @@ public class Inventory : MonoBehaviour
                 return;
 
             // If no empty slot is found, freeSlot keeps the last slot checked in that panel, and
-            // stays null when the item matches none of the three categories.
+            // stays null when the item matches none of the three categories: then no entry is added.
             Slot freeSlot = null;
             if (item is RessourceData)
             {
@@ -107,6 +108,8 @@ public class Inventory : MonoBehaviour
                     }
                 }
             }
+            if (freeSlot == null || freeSlot.itemUI != null)
+                return;
             ItemInInventory iii = new()
             {
                 item = item,

@@ -29,9 +29,9 @@ public class Slot : MonoBehaviour, IDropHandler
             ItemUI itemUIOnMouse = eventData.pointerDrag.GetComponent<ItemUI>();
             itemUIOnMouse.parentAfterDrag = itemSlot;
             itemUI = itemUIOnMouse.gameObject;
-            // Moves the first inventory entry holding this item to this slot, so with duplicates
-            // only the first one moves.
-            Inventory.inventory.content.Where(elem => elem.item == itemUIOnMouse.item).FirstOrDefault().slot = this;
+            // Moves the inventory entry of the slot the item is dragged from, so with duplicates the
+            // dragged one moves.
+            Inventory.inventory.content.Where(elem => elem.slot == itemUIOnMouse.slotOfItem).FirstOrDefault().slot = this;
             itemUIOnMouse.slotOfItem = this;
             if ((itemUIOnMouse.item as IEquipment) is IEquipment e && equipmentSlot) {
                 foreach (var bonus in e.OtherInfo["ItemBonus"]) {

@@ -233,7 +233,9 @@ class JobManager : NetworkBehaviour
 
 
     [Command(requiresAuthority=false)]
-    public void CmdHarvest(string ressourceId, PlayerController player) {
+    public void CmdHarvest(string ressourceId, PlayerController player, NetworkConnectionToClient sender = null) {
+        // Mirror sets sender to the calling client's connection; a call made on the server itself has none.
+        if (sender != null && sender != player.connectionToClient) return;
 
         Debug.Log("CmdHarvest");
         int quantity = QuantityCalcul(player.playerData,RolePlayManager.currentRolePlay.RessourceDictionnary[ressourceId]);
@@ -292,14 +294,15 @@ class JobManager : NetworkBehaviour
     }
 
     [Command(requiresAuthority=false)]
-    public void CmdSellRessource(string ressourceId, int sellPrice, PlayerController player) {
+    public void CmdSellRessource(string ressourceId, int sellPrice, PlayerController player, NetworkConnectionToClient sender = null) {
+        if (sender != null && sender != player.connectionToClient) return;
         if (player.playerData.FindItemQuantity(ressourceId) < 1) {
             TargetRpcRefuseAction(player.connectionToClient);
             return;
         }
         player.playerData.ressourceDictionnary[ressourceId] -= 1;
 
-        player.playerData.Networkmoney += sellPrice;
+        player.playerData.Networkmoney += RolePlayManager.currentRolePlay.RessourceDictionnary[ressourceId].Price;
 
         if (MyNetworkManager.usedb) {
             string sql = "Update Player Set money = " + player.playerData.money + " where login like '" +
@@ -327,8 +330,9 @@ class JobManager : NetworkBehaviour
         actualRessourceModified = null;
     }
     [Command(requiresAuthority=false)]
-    public void CmdRemoveRessource(string ressourceId, int quantity, PlayerController player) {
-        if (player.playerData.FindItemQuantity(ressourceId) - quantity < 0) {
+    public void CmdRemoveRessource(string ressourceId, int quantity, PlayerController player, NetworkConnectionToClient sender = null) {
+        if (sender != null && sender != player.connectionToClient) return;
+        if (quantity < 0 || player.playerData.FindItemQuantity(ressourceId) - quantity < 0) {
             TargetRpcRefuseAction(player.connectionToClient);
             return;
         }

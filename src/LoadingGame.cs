@@ -26,6 +26,10 @@ public class LoadingGame : NetworkBehaviour
         loadingGame = this;
         MyNetworkManager.ClientOnSceneLoaded += OnClientConnect;
     }
+    void OnDestroy()
+    {
+        MyNetworkManager.ClientOnSceneLoaded -= OnClientConnect;
+    }
     void Start()
     {
         if (netIdentity.isServer)

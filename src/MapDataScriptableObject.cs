@@ -33,9 +33,8 @@ public class MapDataScriptableObject : ScriptableObject
                 int y = coords["Y"];
                 HexType type = (HexType)System.Enum.Parse(typeof(HexType), tileInfo["Type"]);
                 bool hasRoad = tileInfo.GetValueOrDefault("HasRoad", false);
-                // Bounds are inclusive of width and height, so on a 20x20 map a tile at (20, 20)
-                // is kept while (-1, 0) or (21, 0) is dropped.
-                if (x < 0 || x > mapData.width || y < 0 || y > mapData.height)
+                // A 20x20 map holds X and Y from 0 to 19, so a tile at (20, 0) or (-1, 0) is dropped.
+                if (x < 0 || x >= mapData.width || y < 0 || y >= mapData.height)
                 {
                     continue;
                 }

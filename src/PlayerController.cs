@@ -142,6 +142,11 @@ public class PlayerController : NetworkBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        MyNetworkManager.ClientOnSceneLoaded -= OnSceneLoaded;
+    }
+
     public override void OnStartClient()
     {
         // On a host the server side already registers this player, so adding it again here would

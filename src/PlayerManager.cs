@@ -59,8 +59,12 @@ public class PlayerManager : NetworkBehaviour
     }
 
     [Command(requiresAuthority = false)]
-    public void CmdGetPlayerData(PlayerController player)
+    public void CmdGetPlayerData(PlayerController player, NetworkConnectionToClient sender = null)
     {
+        // Mirror sets sender to the calling client's connection; a call made on the server itself has none.
+        if (sender != null && sender != player.connectionToClient) return;
+        // The waits below are for this player's stats and bars, not those of a player loaded before.
+        PlayerStatsLoaded = PlayerBarLoaded = false;
         StartCoroutine(GetPlayerInfo(player));
         StartCoroutine(GetPlayerRessources(player));
         StartCoroutine(GetPlayerConsumables(player));

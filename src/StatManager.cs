@@ -35,6 +35,7 @@ internal class StatManager : NetworkBehaviour
             if (www.result != UnityWebRequest.Result.Success)
             {
                 Debug.Log(www.error);
+                yield break;
             }
             else
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -75,6 +76,9 @@ public class LobbyTests
         Assert.Equal(105, data.barDictionnary["0B7"].MaxTotal);
 
         Play.Start(null, game: false);
+        // The destroyed game's loader and player no longer listen for a scene load.
+        Delegate sceneLoaded = (Delegate)typeof(MyNetworkManager).GetField("ClientOnSceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.All(sceneLoaded?.GetInvocationList() ?? [], handler => Assert.True((UnityEngine.Object)handler.Target));
         Play.Sql("INSERT INTO Player VALUES (@login, 0, 0, @roles)", ("@login", "master"), ("@roles", "[\"MJ\"]"));
         Play.Run("type Canvas/Login/Name master", "click Canvas/Login/Host", "wait", "click Canvas/Lobby/StartGame", "wait");
         Assert.True(RolePlayManager.rolePlayManager.LOADED);
@@ -100,5 +104,10 @@ public class LobbyTests
         Assert.False(RolePlayManager.rolePlayManager.LOADED);
         Assert.Equal("image none #FFFFFFFF, button", Play.Shown("Canvas/HUD/Button2"));
         Assert.DoesNotContain("\nhex ", Play.Screen());
+
+        Play.Start(game: false);
+        Play.Sql("DROP TABLE Stats");
+        Play.Run("click Canvas/Lobby/StartGame", "wait");
+        Assert.False(StatManager.statManager.LOADED);
     }
 }

@@ -42,6 +42,7 @@ public class RulesTests
             grid.GetNeighboursFor(new Vector3Int(1, 0, 1), all));
         Assert.Equal(new[] { new Vector3Int(1, 0, 0) }, grid.GetNeighboursFor(new Vector3Int(1, 0, 1), new List<Direction> { Direction.SouthEast }));
         Assert.Empty(grid.GetNeighboursFor(new Vector3Int(5, 0, 5), all));
+        Assert.Equal(new[] { new Vector3Int(2, 0, 1), new Vector3Int(1, 0, 2) }, grid.GetNeighboursFor(new Vector3Int(2, 0, 2), new List<Direction>()));
         Assert.Same(grid.GetNeighboursFor(new Vector3Int(1, 0, 0), all), grid.GetNeighboursFor(new Vector3Int(1, 0, 0), all));
         Assert.Equal(new Vector3Int(0, 0, -1), HexGrid.GetDirection(-1, Direction.SouthEast));
     }
@@ -105,14 +106,14 @@ public class RulesTests
         MapDataScriptableObject map = MapDataScriptableObject.LoadMap(JSON.Parse(
             "{\"MapName\":\"m\",\"Width\":2,\"Height\":2,\"Tiles\":[" +
             "{\"Coords\":{\"X\":0,\"Y\":0},\"Type\":\"Water\",\"HasRoad\":true}," +
-            "{\"Coords\":{\"X\":2,\"Y\":2},\"Type\":\"Default\"}," +
-            "{\"Coords\":{\"X\":3,\"Y\":0},\"Type\":\"Default\"}," +
+            "{\"Coords\":{\"X\":1,\"Y\":1},\"Type\":\"Default\"}," +
+            "{\"Coords\":{\"X\":2,\"Y\":0},\"Type\":\"Default\"}," +
             "{\"Coords\":{\"X\":-1,\"Y\":0},\"Type\":\"Default\"}," +
-            "{\"Coords\":{\"X\":1,\"Y\":1}}]}").AsObject);
+            "{\"Coords\":{\"X\":0,\"Y\":1}}]}").AsObject);
         Assert.Equal(2, map.tiles.Count);
         Assert.Equal((new Vector2Int(0, 0), HexType.Water, true), (map.tiles[0].coords, map.tiles[0].type, map.tiles[0].hasRoad));
 
-        map.ChangeTile(new Vector2Int(2, 2), HexType.Obstacle, true);
+        map.ChangeTile(new Vector2Int(1, 1), HexType.Obstacle, true);
         map.ChangeTile(new Vector2Int(1, 0), HexType.Difficult, false);
         Assert.Equal(3, map.tiles.Count);
         Assert.Equal((HexType.Obstacle, true), (map.tiles[1].type, map.tiles[1].hasRoad));

@@ -49,7 +49,14 @@ public class ScreenTests
     [Fact]
     public void InventoryShowsEachHeldItemInItsCategoryAndSwapsTabsAndCloses()
     {
-        Play.Start();
+        Play.Start(game: false);
+        for (int i = 0; i < 6; i++)
+        {
+            Play.Sql("INSERT INTO EquipmentPlayer (idPlayer, equipmentId, enchant) VALUES (@login, 1, '{}')", ("@login", "player"));
+        }
+        Play.Run("click Canvas/Lobby/StartGame", "wait");
+        // Seven swords for six equipment slots: the seventh takes no other item's slot.
+        Assert.Equal(Inventory.inventory.content.Count, Inventory.inventory.content.Select(held => held.slot).Distinct().Count());
         Assert.DoesNotContain(Inv, Play.Screen());
         Play.Run("click Canvas/HUD/Button1");
         Assert.Equal("image Item/Iron ore #8A8A8AFF", Play.Shown(Inv + "Ressources/Slot0/Item(Clone)"));
@@ -113,11 +120,13 @@ public class ScreenTests
     [Fact]
     public void APotionRaisesLifeAndItsFills()
     {
-        Play.Start();
+        Play.Start(game: false);
+        Play.Sql("UPDATE Stats SET `order` = 3 WHERE id = 7");
+        Play.Run("click Canvas/Lobby/StartGame", "wait");
         string potion = Inv + "Consumables/Slot0/Item(Clone)";
         Play.Run("click Canvas/HUD/Button1", "click " + Inv + "Tabs/ConsumablesTab", "click " + potion);
         Assert.Equal(85, PlayerController.me.playerData.barDictionnary["0B7"].CurrentValue);
-        Assert.Equal("image none #FFFFFFFF fill 0.81", Play.Shown("Canvas/HUD/Bars/Bar1/BarUI(Clone)/Fill"));
+        Assert.Equal("image none #FFFFFFFF fill 0.81", Play.Shown("Canvas/HUD/Bars/Bar3/BarUI(Clone)/Fill"));
         Assert.Equal("slider 0.81", Play.Shown("Canvas/HUD/Health"));
         Assert.Equal("image none #FFFFFFFF fill 0.81", Play.Shown("Canvas/HUD/Health/Fill"));
     }
@@ -195,6 +204,11 @@ public class ScreenTests
         Assert.Equal(("2", "108"), (Held(2), Money()));
         Play.Run("click Canvas/HUD/Button1");
         Assert.Equal("text \"2\"", Play.Shown(Inv + "Ressources/Slot1/Item(Clone)/Quantity"));
+
+        // The server pays the catalogue's price, and a command sent from another client's connection changes nothing.
+        JobManager.jobManager.CmdSellRessource("0R2", 8, PlayerController.me, new Mirror.NetworkConnectionToClient());
+        JobManager.jobManager.CmdSellRessource("0R2", 1000, PlayerController.me);
+        Assert.Equal(("1", "116"), (Held(2), Money()));
     }
 
     [Fact]
@@ -210,7 +224,7 @@ public class ScreenTests
         Assert.Equal(("0", "124", 124), (Held(2), Money(), PlayerController.me.playerData.money));
 
         Play.Run("click Canvas/Jobs/JobAction/Leave", "click Canvas/HUD/Button1");
-        Assert.DoesNotContain(Inv + "Ressources/Slot1", Play.Screen());
+        Assert.Equal(("image none #FFFFFFFF", ""), (Play.Shown(Inv + "Ressources/Slot1"), Play.Shown(Inv + "Ressources/Slot1/Item(Clone)")));
         Assert.DoesNotContain(Inventory.inventory.content, held => held.item.Id == "0R2");
     }
 
@@ -232,6 +246,7 @@ public class ScreenTests
         JobActionRessourceScrollItem row = ScreenPrinter.Find(Iron).GetComponent<JobActionRessourceScrollItem>();
         JobManager.jobManager.actualRessourceModified = row;
         JobManager.jobManager.CmdRemoveRessource("0R1", 6, PlayerController.me);
+        JobManager.jobManager.CmdRemoveRessource("0R1", -2, PlayerController.me);
         Assert.Null(JobManager.jobManager.actualRessourceModified);
         Assert.Equal(5, PlayerController.me.playerData.ressourceDictionnary["0R1"]);
         Assert.Equal(("5", "text \"5\""), (Held(1), Play.Shown(Iron + "/Count")));
