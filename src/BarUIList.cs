@@ -18,24 +18,13 @@ public class BarUIList : MonoBehaviour
     {
         // Indexes 1 to 5 go to bar1 to bar5; any other index creates no UI and leaves
         // playerBar.barUI null.
-        if (barData.Index == 1) 
+        if (barData.Index >= 1 && barData.Index <= 5)
         {
-            GameObject barUiDisplaying = Instantiate(BarUI.gameObject, bar1);
+            Transform[] barSlots = { bar1, bar2, bar3, bar4, bar5 };
+            GameObject barUiDisplaying = Instantiate(BarUI.gameObject, barSlots[barData.Index - 1]);
             if(barUiDisplaying.TryGetComponent<BarUI>(out BarUI barUI)) 
             {
                 // Links both ways so later value changes can refresh this bar's display.
-                playerBar.barUI = barUI;
-                barUI.playerBar = playerBar;
-                barUI.barData = barData;
-                barUI.LoadRessourceImage();
-            }
-        }
-        if (barData.Index >= 2 && barData.Index <= 5)
-        {
-            Transform[] barSlots = { bar2, bar3, bar4, bar5 };
-            GameObject barUiDisplaying = Instantiate(BarUI.gameObject, barSlots[barData.Index - 2]);
-            if (barUiDisplaying.TryGetComponent<BarUI>(out BarUI barUI))
-            {
                 playerBar.barUI = barUI;
                 barUI.playerBar = playerBar;
                 barUI.barData = barData;
