@@ -10,7 +10,6 @@ public class JobActionRessourceScrollItem : MonoBehaviour
     [SerializeField] private TMP_Text ressourceName;
     [SerializeField] public TMP_Text ressourceNb;
     public GameObject ressourceUI;
-    public int sellPrice;
     public string ressourceItem;
     public UnityEngine.UI.Image ressourceImage;
     public bool start = false;
@@ -62,7 +61,7 @@ public class JobActionRessourceScrollItem : MonoBehaviour
             return;
         }
         JobManager.jobManager.actualRessourceModified = this;
-        JobManager.jobManager.CmdSellRessource(ressourceItem, sellPrice, PlayerController.me);
+        JobManager.jobManager.CmdSellRessource(ressourceItem, PlayerController.me);
     }
     public void DestroyThis()
     {

@@ -42,7 +42,6 @@ public class JobActionScrollView : MonoBehaviour
                     jobecrollItem.ChangeRessourceName(ressourName);
                     jobecrollItem.ChangeRessourceNb(ressourNb);
                     jobecrollItem.ressourceItem = entree.ItemId;
-                    jobecrollItem.sellPrice = ressource.Price;
                 }
             }
         }    

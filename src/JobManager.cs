@@ -294,7 +294,7 @@ class JobManager : NetworkBehaviour
     }
 
     [Command(requiresAuthority=false)]
-    public void CmdSellRessource(string ressourceId, int sellPrice, PlayerController player, NetworkConnectionToClient sender = null) {
+    public void CmdSellRessource(string ressourceId, PlayerController player, NetworkConnectionToClient sender = null) {
         if (sender != null && sender != player.connectionToClient) return;
         if (player.playerData.FindItemQuantity(ressourceId) < 1) {
             TargetRpcRefuseAction(player.connectionToClient);

@@ -206,8 +206,8 @@ public class ScreenTests
         Assert.Equal("text \"2\"", Play.Shown(Inv + "Ressources/Slot1/Item(Clone)/Quantity"));
 
         // The server pays the catalogue's price, and a command sent from another client's connection changes nothing.
-        JobManager.jobManager.CmdSellRessource("0R2", 8, PlayerController.me, new Mirror.NetworkConnectionToClient());
-        JobManager.jobManager.CmdSellRessource("0R2", 1000, PlayerController.me);
+        JobManager.jobManager.CmdSellRessource("0R2", PlayerController.me, new Mirror.NetworkConnectionToClient());
+        JobManager.jobManager.CmdSellRessource("0R2", PlayerController.me);
         Assert.Equal(("1", "116"), (Held(2), Money()));
     }
 
