@@ -47,8 +47,7 @@ public class BarUI : MonoBehaviour
     public void UpdateBarSlider()
     {
         // A MaxTotal of zero gives infinity or NaN here.
-        float fillwidth = (float)playerBar.CurrentValue / (float)playerBar.MaxTotal;
-        Filler.fillAmount = fillwidth;
+        Filler.fillAmount = (float)playerBar.CurrentValue / playerBar.MaxTotal;
     }
 
     

@@ -139,11 +139,8 @@ public class Hex : MonoBehaviour, ICanBeSelected
 				index = ((index + 5) % 6);
 			}
 
-			string DecimalNumber = lengthStr;
-			int strLength = lengthStr.Length;
-
 			// On enlève le premier caractère
-			int textureValue = Convert.ToInt32(DecimalNumber.Substring(1, strLength-1),2);
+			int textureValue = Convert.ToInt32(lengthStr.Substring(1),2);
 
 			// Values 0 to 7 map straight onto textures[1] to textures[8]; textures[0] is the
 			// roadless tile and textures[1] the single road end.

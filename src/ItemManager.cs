@@ -39,7 +39,7 @@ public class ItemManager : NetworkBehaviour
 
             // Waits on all three flags; a failed request never sets its flag, so this loop never
             // ends and LOADED stays false.
-            while (!ResourcesLoaded || (!ConsumablesLoaded || !EquipmentsLoaded))
+            while (!ResourcesLoaded || !ConsumablesLoaded || !EquipmentsLoaded)
             {
                 yield return null;
             }
@@ -98,7 +98,7 @@ public class ItemManager : NetworkBehaviour
                     bool isCritical = System.Convert.ToBoolean(int.Parse(s[i]["isCritical"].Value));
                     string quality = s[i]["quality"].Value;
 
-                    RessourceData RD = new RessourceData(Id, 0, Name, Level, Price, Job, Color, otherInfo, type, isCritical, quality); ;
+                    RessourceData RD = new RessourceData(Id, 0, Name, Level, Price, Job, Color, otherInfo, type, isCritical, quality);
 
                     RolePlayManager.currentRolePlay.RessourceDictionnary.Add(Id, RD);
                     

@@ -46,8 +46,7 @@ public class PlayerData : NetworkBehaviour
     {
         // The bar with this key feeds the health slider. A missing key throws
         // KeyNotFoundException, and a MaxTotal of 0 gives infinity or NaN.
-        float newSliderValue = ((float)barDictionnary["0B7"].CurrentValue) / ((float)barDictionnary["0B7"].MaxTotal);
-        healthBar.value = newSliderValue;
+        healthBar.value = (float)barDictionnary["0B7"].CurrentValue / barDictionnary["0B7"].MaxTotal;
     }
 
 
@@ -82,8 +81,8 @@ public class PlayerData : NetworkBehaviour
         switch (typeItem)
         {
             // A missing stat returns null instead of throwing, so callers must check the result.
-            case "0S": return statsDictionnary.GetValueOrDefault<string, PlayerStats>(statId);
-            case "0B": return barDictionnary.GetValueOrDefault<string, PlayerBar>(statId); ;
+            case "0S": return statsDictionnary.GetValueOrDefault(statId);
+            case "0B": return barDictionnary.GetValueOrDefault(statId);
             default: throw new ArgumentException("Invalid Stat ID");
 
         }

@@ -188,8 +188,7 @@ public class PlayerManager : NetworkBehaviour
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
-                        string declaredId = "0R";
-                        string id = declaredId + int.Parse(result[i]["resourceId"].Value);
+                        string id = "0R" + int.Parse(result[i]["resourceId"].Value);
                         int quantity = int.Parse(result[i]["quantity"].Value);
                         player.playerData.ressourceDictionnary.Add(id, quantity);
                         TargetRpcPlayerRessourceQuantity(player.connectionToClient, id, quantity);
@@ -253,8 +252,7 @@ public class PlayerManager : NetworkBehaviour
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
-                        string declaredId = "0C";
-                        string id = declaredId + int.Parse(result[i]["consumableId"].Value);
+                        string id = "0C" + int.Parse(result[i]["consumableId"].Value);
                         int quantity = int.Parse(result[i]["quantity"].Value);
                         player.playerData.consumableDictionnary.Add(id, quantity);
                         TargetRpcPlayerConsumableQuantity(player.connectionToClient, id, quantity);
@@ -318,8 +316,7 @@ public class PlayerManager : NetworkBehaviour
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
-                        string declaredId = "0E";
-                        string id = declaredId + int.Parse(result[i]["equipmentId"].Value);
+                        string id = "0E" + int.Parse(result[i]["equipmentId"].Value);
                         JSONObject enchant = result[i]["enchant"].AsObject;
                         PlayerEquipment equipmentData = new PlayerEquipment{
                             Id = id,
@@ -390,8 +387,7 @@ public class PlayerManager : NetworkBehaviour
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
-                        string declaredId = "0J";
-                        string id = declaredId + int.Parse(result[i]["jobId"].Value);
+                        string id = "0J" + int.Parse(result[i]["jobId"].Value);
                         int exp = int.Parse(result[i]["exp"].Value);
                         int level = int.Parse(result[i]["level"].Value);
 
@@ -598,9 +594,9 @@ public class PlayerManager : NetworkBehaviour
     }
 
     [TargetRpc]
-    public void TargetRpcBarLoading(NetworkConnection target, List<string> serializedBars)
+    public void TargetRpcBarLoading(NetworkConnection target, List<string> seriaLizedBars)
     {
-        foreach (string serializedBar in serializedBars)
+        foreach (string serializedBar in seriaLizedBars)
         {
             PlayerBar playerBar = (PlayerBar)ISerializable.Deserialize(serializedBar);
 

@@ -43,7 +43,7 @@ public class RessourceData : IRessource
         this.Price = price;
         this.Job = job;
         this.Color = colorRessource;
-        this.OtherInfo = otherInfo==null ? null : otherInfo;
+        this.OtherInfo = otherInfo;
         this.Type = type;
         this.IsCritical = isCritical;
         this.Quality = quality;
