@@ -57,7 +57,7 @@ public class GlowHighlight : MonoBehaviour
     {
         if (state)
         {
-            ResetGlowLHighLight(glows, glowColor);
+            ResetGlowHighlight(glows, glowColor);
         }
         foreach (KeyValuePair<Renderer, Material[]> pair in originals)
         {
@@ -68,7 +68,7 @@ public class GlowHighlight : MonoBehaviour
         }
     }
 
-    public void ResetGlowLHighLight(Dictionary<Renderer, Material[]> glows, Color glowColor)
+    public void ResetGlowHighlight(Dictionary<Renderer, Material[]> glows, Color glowColor)
     {
         foreach (Material[] materials in glows.Values)
         {
@@ -81,6 +81,6 @@ public class GlowHighlight : MonoBehaviour
 
     public void HighLightValidPath()
     {
-        ResetGlowLHighLight(glowMaterialDictionnary, validPathColor);
+        ResetGlowHighlight(glowMaterialDictionnary, validPathColor);
     }
 }

@@ -130,17 +130,17 @@ public class Hex : MonoBehaviour, ICanBeSelected
 			}
 			index = (int)startIndex;
 
-			string lengthStr = "";
+			string roadPattern = "";
 			// Builds a six-character bit string starting at startIndex and going backwards, '1'
 			// for a road side, so equal road shapes give the same pattern whatever their rotation.
 			for (int i = 0; i < 6; i++)
 			{
-				lengthStr += hexRoadDict.ContainsKey(allDirections[index]) ? '1' : '0';
+				roadPattern += hexRoadDict.ContainsKey(allDirections[index]) ? '1' : '0';
 				index = ((index + 5) % 6);
 			}
 
 			// On enlève le premier caractère
-			int textureValue = Convert.ToInt32(lengthStr.Substring(1),2);
+			int textureValue = Convert.ToInt32(roadPattern.Substring(1),2);
 
 			// Values 0 to 7 map straight onto textures[1] to textures[8]; textures[0] is the
 			// roadless tile and textures[1] the single road end.
@@ -311,7 +311,7 @@ public class Hex : MonoBehaviour, ICanBeSelected
 
 	internal void ResetHighlight()
 	{
-		this.highlight.ResetGlowLHighLight(highlight.glowMaterialDictionnary,this.highlight.originalGlowColor);
+		this.highlight.ResetGlowHighlight(highlight.glowMaterialDictionnary,this.highlight.originalGlowColor);
 	}
 
 	internal void HighlightPath()
@@ -537,9 +537,9 @@ public class Hex : MonoBehaviour, ICanBeSelected
 		}
 		// Sides with no neighbour at all are map edges and always get a visible border.
 		float indexBorder = 0;
-		foreach(bool booljson in listeOccup)
+		foreach(bool hasNeighbour in listeOccup)
 		{
-			if (booljson == false)
+			if (hasNeighbour == false)
 			{
 				if(indexBorder < 2.1f)
 				{

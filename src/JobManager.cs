@@ -280,15 +280,15 @@ class JobManager : NetworkBehaviour
     }
 
     public int QuantityCalcul(PlayerData playerData, IRessource ressource) {
-        int DevRandom = UnityEngine.Random.Range(1, 100);
+        int roll = UnityEngine.Random.Range(1, 100);
         int bonus = 50;
-        if ((bonus - DevRandom) < 0) {
+        if ((bonus - roll) < 0) {
 
             return 0;
 
         } else {
 
-            return 1 + Mathf.FloorToInt((bonus - DevRandom) / 10);
+            return 1 + Mathf.FloorToInt((bonus - roll) / 10);
 
         }
     }

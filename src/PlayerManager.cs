@@ -561,7 +561,7 @@ public class PlayerManager : NetworkBehaviour
 
         if (result != null)
         {
-            List<string> seriaLizedBars = new List<string>();
+            List<string> serializedBars = new List<string>();
 
             for (int i = 0; i < result.Count; i++)
             {
@@ -585,18 +585,18 @@ public class PlayerManager : NetworkBehaviour
 
                 player.playerData.barDictionnary.Add(id, playerBar);
 
-                seriaLizedBars.Add(((ISerializable)playerBar).Serialize());
+                serializedBars.Add(((ISerializable)playerBar).Serialize());
             }
-            TargetRpcBarLoading(player.connectionToClient, seriaLizedBars);
+            TargetRpcBarLoading(player.connectionToClient, serializedBars);
             PlayerBarLoaded = true;
         }
 
     }
 
     [TargetRpc]
-    public void TargetRpcBarLoading(NetworkConnection target, List<string> seriaLizedBars)
+    public void TargetRpcBarLoading(NetworkConnection target, List<string> serializedBars)
     {
-        foreach (string serializedBar in seriaLizedBars)
+        foreach (string serializedBar in serializedBars)
         {
             PlayerBar playerBar = (PlayerBar)ISerializable.Deserialize(serializedBar);
 
