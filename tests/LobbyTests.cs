@@ -5,7 +5,7 @@ using System.Reflection;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 3: hosting, leaving and starting the game, with what the start loads.
+/// Hosting, leaving and starting the game, with what the start loads.
 /// </summary>
 public class LobbyTests
 {

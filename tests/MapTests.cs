@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 15 to 22: the map, selection, game-master edits, spawning, towns, moves, turns and camera, played from
+/// The map, selection, game-master edits, spawning, towns, moves, turns and camera, played from
 /// the start; then the rules and refusals they rest on.
 /// </summary>
 public class MapTests

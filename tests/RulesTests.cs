@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules of the first commit's code that need no running game.
+/// The game's rules that need no running game.
 /// </summary>
 public class RulesTests
 {

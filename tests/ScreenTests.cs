@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 4 to 14: the HUD's screens, items, job screens, harvest, sale and removal, tabs, toggle, fills and the
+/// The HUD's screens, items, job screens, harvest, sale and removal, tabs, toggle, fills and the
 /// camera's aspect ratio, played from the start; then the rules and refusals they rest on.
 /// </summary>
 public class ScreenTests
